@@ -53,7 +53,7 @@ namespace UnityEngine
             transform = AddComponent<Transform>();
         }
 
-        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        internal bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         /// <summary>Turning an object on wakes (Awake once, then OnEnable) the scripts of it and its active children.</summary>
         public void SetActive(bool value)
