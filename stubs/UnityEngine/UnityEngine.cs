@@ -65,7 +65,7 @@ namespace UnityEngine
                 return;
             System.Console.WriteLine(name + " is on");
             if (activeInHierarchy)
-                foreach (MonoBehaviour behaviour in Tree().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList()) behaviour.Enable();
+                foreach (MonoBehaviour behaviour in transform.GetComponentsInChildren<MonoBehaviour>()) behaviour.Enable();
         }
 
         public T AddComponent<T>() where T : Component, new()
