@@ -11,7 +11,7 @@ public class EventOnTimer : MonoBehaviour
     public bool startTimerOnAwake = false;
     public float timerLengthInSeconds = 30f;
     public UnityEvent OnTimerFinish;
-    float currentCoundDown;
+    float currentCountDown;
     bool timerRunning;
 
     /// <summary>
@@ -27,8 +27,8 @@ public class EventOnTimer : MonoBehaviour
     {
         if(timerRunning)
         {
-            currentCoundDown -= Time.deltaTime;
-            if(currentCoundDown <=0)
+            currentCountDown -= Time.deltaTime;
+            if(currentCountDown <=0)
             {
                 OnTimerFinish?.Invoke();
                 timerRunning = false;
@@ -40,7 +40,7 @@ public class EventOnTimer : MonoBehaviour
     {
         // Calling again restarts from the full length, even while running; the event fires once
         // per start.
-        currentCoundDown = timerLengthInSeconds;
+        currentCountDown = timerLengthInSeconds;
         timerRunning = true;
     }
 }
