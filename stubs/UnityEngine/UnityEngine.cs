@@ -13,7 +13,7 @@ namespace UnityEngine
         public string name;
         internal bool destroyed;
 
-        public static implicit operator bool(Object obj) => (object)obj != null && !obj.destroyed;
+        public static implicit operator bool(Object obj) => obj != null && !obj.destroyed;
 
         /// <summary>A copy of the component on a new object.</summary>
         public static T Instantiate<T>(T original) where T : Component
